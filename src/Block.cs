@@ -45,7 +45,7 @@ public class Block : MonoBehaviour, IPointerClickHandler {
     /// Passing null reopens the block, posting message 11 instead of 7 so listeners can undo the
     /// closed look.
     /// </summary>
-    public void Close(Shape shape) {
+    public void Close(Shape shape = null) {
         Shape = shape;
         if (shape != null) {
             MessageKit<Block>.Post(7, this);

@@ -10,7 +10,7 @@ public class BlockMover : MonoBehaviour {
 
     void Awake() {
         MessageKit.AddObserver(1, OnGameOver);
-        MessageKit<Vector2i, Block>.AdObserver(2, OnCellChange);
+        MessageKit<Vector2i, Block>.AddObserver(2, OnCellChange);
     }
 
     public void Clear() {

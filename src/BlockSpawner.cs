@@ -14,7 +14,7 @@ public abstract class BlockSpawner : MonoBehaviour {
     public virtual void Initialize() {
         MessageKit.AddObserver(1, OnGameOver);
         MessageKit.AddObserver(3, OnBoardInitialized);
-        MessageKit<Vector2i, Block>.AdObserver(2, OnCellChange);
+        MessageKit<Vector2i, Block>.AddObserver(2, OnCellChange);
     }
 
 

@@ -41,6 +41,7 @@ public class Board : MonoBehaviour {
         MessageKit.AddObserver(4, OnGameStarted);
         MessageKit<Block>.AddObserver(12, OnBlockRemoved);
         MessageKit<Block>.AddObserver(11, OnBlockOpened);
+        MessageKit.AddObserver(1, ClearNonStaticBlocks);
     }
 
     void OnGameStarted() {

@@ -1,0 +1,7 @@
+public enum GameModeId
+{
+	Classic,
+	Survival,
+	TimeAttack,
+	Endless
+}
