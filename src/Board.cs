@@ -41,7 +41,6 @@ public class Board : MonoBehaviour {
         MessageKit.AddObserver(4, OnGameStarted);
         MessageKit<Block>.AddObserver(12, OnBlockRemoved);
         MessageKit<Block>.AddObserver(11, OnBlockOpened);
-        MessageKit.AddObserver(1, ClearNonStaticBlocks);
     }
 
     void OnGameStarted() {
@@ -67,6 +66,9 @@ public class Board : MonoBehaviour {
         _blocks = new Block[Width, Height];
         _dirtyColumns = new bool[Width];
         Border.Init(this);
+        // Observed after the mode's spawner, so it stops queueing blocks before the board clears.
+        MessageKit.RemoveObserver(1, ClearNonStaticBlocks);
+        MessageKit.AddObserver(1, ClearNonStaticBlocks);
         MessageKit.Post(3);
     }
     void LateUpdate() {
