@@ -58,6 +58,7 @@ public class JobTests
 
 		var play = Play.FromSave(GameModeId.Classic, new ClassicSaveData(), ShapeOnTap);
 		play.Open("classic");
+		var removed = play.Board.GetCell(1, 1);
 		Assert.Contains("sound rotate", play.Run("tap 1 1"));
 		Assert.True(play.Board.GetCell(1, 1).IsClosed && play.Board.GetCell(1, 0).IsClosed);
 		play.Wait(0.7f);
@@ -66,6 +67,9 @@ public class JobTests
 		play.Wait(1);
 		Assert.Equal(1, play.Board.GetCell(1, 1).Data.Id);
 		Assert.Equal(3, play.Blocks);
+		Assert.False(removed.gameObject.activeSelf);
+		play.Run("tap 1 1");
+		Assert.True(removed.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -106,6 +110,8 @@ public class JobTests
 		Assert.True(play.Scene.GameOverScreen.activeSelf);
 		Assert.InRange(Score.Instance.Value, 60f, 61f);
 		Assert.StartsWith("01:00:", play.Text("result"));
+		play.Wait(1);
+		Assert.Equal(0, play.Blocks);
 
 		var shaped = Play.FromSave(GameModeId.TimeAttack, new TimeAttackSaveData { RemainingTime = 30 }, ShapeOnTap);
 		shaped.Open("timeattack");
