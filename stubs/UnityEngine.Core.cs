@@ -230,10 +230,11 @@ namespace UnityEngine
 				EngineLoop.Invoke(this, "Awake");
 			}
 			var live = _enabled && gameObject.activeInHierarchy;
-			if (live == _live)
-				return;
-			_live = live;
-			EngineLoop.Invoke(this, live ? "OnEnable" : "OnDisable");
+			if (live != _live)
+			{
+				_live = live;
+				EngineLoop.Invoke(this, live ? "OnEnable" : "OnDisable");
+			}
 			if (!gameObject.activeInHierarchy)
 				OnDeactivated();
 		}
