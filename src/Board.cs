@@ -66,7 +66,7 @@ public class Board : MonoBehaviour {
         _blocks = new Block[Width, Height];
         _dirtyColumns = new bool[Width];
         Border.Init(this);
-        // Observed after the mode's spawner, so it stops queueing blocks before the board clears.
+        // Observed after the mode's spawner, so the spawner stops queueing blocks before the board clears.
         MessageKit.RemoveObserver(1, ClearNonStaticBlocks);
         MessageKit.AddObserver(1, ClearNonStaticBlocks);
         MessageKit.Post(3);
