@@ -190,11 +190,8 @@ namespace DG.Tweening
 		{
 			foreach (var tween in Tweens.ToArray())
 			{
-				if (!Tweens.Contains(tween) || !tween.Advance(tween.Unscaled ? Time.unscaledDeltaTime : Time.deltaTime))
-					continue;
-				Tweens.Remove(tween);
-				tween.Completed?.Invoke();
-				tween.Killed?.Invoke();
+				if (Tweens.Contains(tween) && tween.Advance(tween.Unscaled ? Time.unscaledDeltaTime : Time.deltaTime))
+					KillWhere(t => t == tween, true);
 			}
 		}
 	}
