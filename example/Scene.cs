@@ -159,6 +159,7 @@ public class Scene
 		PitchLerper = survival.AudioLerper = Modes[1].gameObject.AddComponent<SurvivalSoundPitchLerper>();
 		PitchLerper.Spawner = survival;
 		PitchLerper.AudioSource = Source(Modes[1].gameObject, "music", 60);
+		PitchLerper.AudioSource.playOnAwake = true;
 		PitchLerper.Min = 1;
 		PitchLerper.Max = 1.5f;
 		Modes[1].Description = "Blocks drop faster and faster. Close shapes before the board fills up.";
@@ -210,6 +211,7 @@ public class Scene
 		effect.SourceText = Label("counting", GameOverScreen, null);
 		effect.BestText = Label("best", GameOverScreen, null);
 		effect.NewBestEffectImage = Make("NewBest", GameOverScreen.transform).AddComponent<Image>();
+		effect.NewBestEffectImage.enabled = false;
 		Marks.Add(Tuple.Create("new best", effect.NewBestEffectImage));
 		effect.TweenAudio = Source(GameOverScreen, "count", 0.3f);
 		effect.TextTweenStepPerSecond = 50;

@@ -78,6 +78,7 @@ public class JobTests
 		var play = new Play();
 		play.Open("survival");
 		var spawner = play.Scene.Modes[1].GetComponent<SurvivalBlockSpawner>();
+		Assert.True(play.Scene.PitchLerper.AudioSource.isPlaying);
 		play.Wait(3);
 		var blocks = play.Blocks;
 		var delay = spawner.CurrentDelay;
@@ -162,9 +163,14 @@ public class JobTests
 		play.Wait(0.2f);
 		Assert.Equal(12, play.Blocks);
 
+		save.Score = 10;
 		var back = Play.FromSave(GameModeId.Classic, save, Play.FullBoard());
 		back.Open("classic");
 		back.Wait(1);
+		screen = back.Run("show");
+		Assert.Contains("result: 10", screen);
+		Assert.Contains("best: 20", screen);
+		Assert.DoesNotContain("new best", screen);
 		screen = back.Run("click menu");
 		Assert.Contains("screens: menu\n", screen);
 		Assert.DoesNotContain("resume classic", screen);
