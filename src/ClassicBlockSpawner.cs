@@ -87,14 +87,13 @@ public class ClassicBlockSpawner : StandardBlockSpawner {
         }
         for (var i = 0; i < _toSpawn.Length; i++) {
             // Check if we need to add a additional thing
-            for (var j = 0; j < _toSpawn[i]; j++) {
+            for (int j = 0, count = _toSpawn[i]; j < count; j++) {
                 var createdBlock = Board.DropBlock(BlockPrefab, BlockTypePicker.GetRandomWeightedData(), i);
                 if (createdBlock != null) {
                     // Extra blocks for the same column are stacked above the first so they fall in
                     // sequence.
                     createdBlock.transform.localPosition += Board.GetLocalCoordPos(0, j);
-                    // Decrementing while j grows ends the loop early; the leftover count is
-                    // retried next frame.
+                    // A drop that finds no room keeps its count, to be retried next frame.
                     _toSpawn[i]--;
                 }
             }

@@ -52,7 +52,7 @@ public class EndlessBlockSpawner : BlockSpawner {
         }
         for (var i = 0; i < _toSpawn.Length; i++) {
             // Check if we need to add a additional thing
-            for (var j = 0; j < _toSpawn[i]; j++) {
+            for (int j = 0, count = _toSpawn[i]; j < count; j++) {
                 var createdBlock = Board.DropBlock(BlockPrefab, BlockTypePicker.GetRandomWeightedData(), i);
                 if (createdBlock != null) {
                     createdBlock.transform.localPosition += Board.GetLocalCoordPos(0, j);

@@ -211,13 +211,13 @@ public class ScoreDisplay : MonoBehaviour
 
 	/// <summary>
 	/// Moves current toward target in either direction and returns true once it is reached,
-	/// clamping any overshoot. It uses unscaled time, so it also counts while paused. Example
-	/// counting up: step 100, extra 2, gap 50, delta 0.05 gives (100 + 100) * 0.05 = 10.
+	/// clamping any overshoot. Each call advances one tick of _textTweenTime. Example counting up:
+	/// step 100, extra 2, gap 50, tick 0.05 gives (100 + 100) * 0.05 = 10.
 	/// </summary>
 	public bool Tween(ref float current, ref float target)
     {
 	    var dir = current > target ? -1 : 1;
-	    current += (TextTweenStepPerSecond + (target - current) * ExtraStepPerDifference) * Time.unscaledDeltaTime * dir;
+	    current += (TextTweenStepPerSecond + (target - current) * ExtraStepPerDifference) * _textTweenTime * dir;
 	    if (dir == 1 && current > target || dir == -1 && current < target)
 	    {
 	        current = target;

@@ -128,7 +128,7 @@ public class TimeAttackSpawner : BlockSpawner
 		// stays, so the drop is retried on a later frame.
 		for (int i = 0; i < _toSpawn.Length; i++)
 		{
-			for (int j = 0; j < _toSpawn[i]; j++)
+			for (int j = 0, count = _toSpawn[i]; j < count; j++)
 			{
 				Block block = this.Board.DropBlock(BlockPrefab, BlockTypePicker.GetRandomWeightedData(), i);
 				if (block != null)

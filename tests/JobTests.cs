@@ -12,6 +12,8 @@ public class JobTests
 {
 	// A block at (1,1) that points right; one tap turns it down onto the border: a closed shape.
 	static readonly int[] ShapeOnTap = { 1, 1, 0, 1, 1, 2, 1, 0 };
+	// Two blocks of column 1, the top one pointing right; one tap on it closes both onto the border.
+	static readonly int[] ColumnShapeOnTap = { 1, 1, 1, 0, 1, 2, 0, 1 };
 
 	[Fact]
 	public void StartShowsTheMenu()
@@ -53,7 +55,7 @@ public class JobTests
 	{
 		var fresh = new Play();
 		fresh.Open("classic");
-		fresh.Wait(0.2f);
+		fresh.WaitStacked(0.2f);
 		Assert.Equal(12, fresh.Blocks);
 
 		var play = Play.FromSave(GameModeId.Classic, new ClassicSaveData(), ShapeOnTap);
@@ -122,6 +124,12 @@ public class JobTests
 		shaped.Wait(2);
 		Assert.InRange(spawner.RemainingTime - (remaining - 2), 0.45f, 0.55f);
 		Assert.Equal(54, shaped.Blocks);
+
+		var stacked = Play.FromSave(GameModeId.TimeAttack, new TimeAttackSaveData { RemainingTime = 30 }, ColumnShapeOnTap);
+		stacked.Open("timeattack");
+		stacked.Run("tap 1 2");
+		stacked.WaitStacked(1.5f);
+		Assert.Equal(54, stacked.Blocks);
 	}
 
 	[Fact]
@@ -137,6 +145,12 @@ public class JobTests
 		Assert.Equal(54, play.Blocks);
 		play.Wait(120);
 		Assert.False(play.Scene.GameOverScreen.activeSelf);
+
+		var stacked = Play.FromSave(GameModeId.Endless, new EndlessSaveData(), ColumnShapeOnTap);
+		stacked.Open("endless");
+		stacked.Run("tap 1 2");
+		stacked.WaitStacked(1.5f);
+		Assert.Equal(54, stacked.Blocks);
 	}
 
 	[Fact]

@@ -47,6 +47,23 @@ public class Play
 
 	public void Wait(float seconds) => Host.Wait(seconds);
 
+	/// <summary>
+	/// Lets that much game time pass, checking after each frame that the blocks of every column,
+	/// falling or not, stand at least a cell apart.
+	/// </summary>
+	public void WaitStacked(float seconds)
+	{
+		for (var frames = (int) Math.Round(seconds * 60); frames > 0; frames--)
+		{
+			Wait(1f / 60);
+			for (var x = 0; x < Board.Width; x++)
+			{
+				var ys = Enumerable.Range(0, Board.Height).Select(y => Board.GetCell(x, y)).Where(b => b != null).Select(b => b.transform.localPosition.y).ToArray();
+				Assert.All(ys.Skip(1).Zip(ys), pair => Assert.True(pair.First - pair.Second > Board.CellSize.y - 0.01f));
+			}
+		}
+	}
+
 	public string Text(string label) => Scene.Texts.First(t => t.Item1 == label).Item2.text;
 
 	/// <summary>
