@@ -44,10 +44,10 @@ public class GameOverScoreScreenEffect : MonoBehaviour
 			// Time format minutes:seconds:tenths. For example, 125.37 shows as 02:05:03.
 			var minutes = (int) _bestScore / 60;
 			var seconds = (int) (_bestScore % 60);
-			var ms = (int) ((_bestScore - (int) _bestScore) * 10);
+			var tenths = (int) ((_bestScore - (int) _bestScore) * 10);
 
 			_builder.Length = 0;
-			_builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, ms);
+			_builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, tenths);
 		} else
 			_builder.Concat(_bestScore);
 		
@@ -71,10 +71,10 @@ public class GameOverScoreScreenEffect : MonoBehaviour
 		{
 			var minutes = (int) targetScoreText / 60;
 			var seconds = (int) (targetScoreText % 60);
-			var ms = (int) ((targetScoreText - (int) targetScoreText) * 10);
+			var tenths = (int) ((targetScoreText - (int) targetScoreText) * 10);
 
 			_builder.Length = 0;
-			_builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, ms);
+			_builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, tenths);
 			TargetText.text = _builder.ToString();
 			if (targetScoreText > _bestScore)
 			{

@@ -180,10 +180,10 @@ public class ScoreDisplay : MonoBehaviour
                 {
 	                var minutes = (uint)_targetScoreText / 60;
 	                var seconds = (uint)(_targetScoreText % 60);
-	                var ms = (uint)((_targetScoreText - (int)_targetScoreText) * 10);
+	                var tenths = (uint)((_targetScoreText - (int)_targetScoreText) * 10);
 
 	                _builder.Length = 0;
-	                _builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, ms);
+	                _builder.ConcatFormat("{0:00}:{1:00}:{2:00}", minutes, seconds, tenths);
 
 	                ScoreText.text = _builder.ToString();
 	                _tweening = false;
