@@ -20,6 +20,6 @@ public class AudioToggle : MonoBehaviour {
     }
 
     public void Toggle() {
-        SetState(!(_state == true));
+        SetState(!_state);
     }
 }

@@ -170,7 +170,6 @@ public class ScoreDisplay : MonoBehaviour
 	    // TimeAttack refreshes every 0.1 s, other modes every 0.05 s.
 	    _textTweenTime = GameMode.Instance.Id == GameModeId.TimeAttack ? 0.1f : 0.05f;
         _wfs = new WaitForSeconds(_textTweenTime);
-	    var time = Time.time;
 	    while (true)
 	    {
 	        if (_tweening)
