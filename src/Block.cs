@@ -69,7 +69,7 @@ public class Block : MonoBehaviour, IPointerClickHandler {
     }
 
     public void Remove() {
-        MessageKit<Block>.Post(12, this);
+        MessageKit<Block>.Post(MessageType.BlockRemoving, this);
         // OnKill rather than OnComplete, so the block is still despawned if the tween is killed
         // early.
         transform.DOMoveY(ScoreDisplay.Instance.transform.position.y, 0.5f).OnKill(OnRemoved);

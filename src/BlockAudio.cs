@@ -15,7 +15,7 @@ public class BlockAudio : MonoBehaviour {
         MessageKit<Block>.AddObserver(7, b => Play(ClosedSound));
         MessageKit<Block>.AddObserver(9, b => Play(ImpactSound));
         MessageKit<Block>.AddObserver(8, b => Play(RotatedSound));
-        MessageKit<Block>.AddObserver(12, b => Play(RemoveSound));
+        MessageKit<Block>.AddObserver(MessageType.BlockRemoving, b => Play(RemoveSound));
     }
 
     void Play(AudioClip clip) {

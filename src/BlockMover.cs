@@ -9,7 +9,7 @@ public class BlockMover : MonoBehaviour {
     readonly List<Block> _blocks = new List<Block>();
 
     void Awake() {
-        MessageKit.AddObserver(1, OnGameOver);
+        MessageKit.AddObserver(NotificationId.ClearBoard, OnGameOver);
         MessageKit<Vector2i, Block>.AddObserver(2, OnCellChange);
     }
 

@@ -12,7 +12,7 @@ public abstract class BlockSpawner : MonoBehaviour {
     protected virtual void OnGameOver() { }
 
     public virtual void Initialize() {
-        MessageKit.AddObserver(1, OnGameOver);
+        MessageKit.AddObserver(NotificationId.ClearBoard, OnGameOver);
         MessageKit.AddObserver(3, OnBoardInitialized);
         MessageKit<Vector2i, Block>.AddObserver(2, OnCellChange);
     }
@@ -61,7 +61,7 @@ public abstract class BlockSpawner : MonoBehaviour {
         return true;
     }
     public virtual void Cleanup() {
-        MessageKit.RemoveObserver(1, OnGameOver);
+        MessageKit.RemoveObserver(NotificationId.ClearBoard, OnGameOver);
         MessageKit.RemoveObserver(3, OnBoardInitialized);
         MessageKit<Vector2i, Block>.RemoveObserver(2, OnCellChange);
     }

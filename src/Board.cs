@@ -38,8 +38,8 @@ public class Board : MonoBehaviour {
         _trans = GetComponent<RectTransform>();
         // Two cells are excluded from the playable count.
         MaxCells = Width * Height - 2;
-        MessageKit.AddObserver(4, OnGameStarted);
-        MessageKit<Block>.AddObserver(12, OnBlockRemoved);
+        MessageKit.AddObserver(NotificationId.StartGame, OnGameStarted);
+        MessageKit<Block>.AddObserver(MessageType.BlockRemoving, OnBlockRemoved);
         MessageKit<Block>.AddObserver(11, OnBlockOpened);
     }
 
@@ -67,8 +67,8 @@ public class Board : MonoBehaviour {
         _dirtyColumns = new bool[Width];
         Border.Init(this);
         // Observed after the mode's spawner, so the spawner stops queueing blocks before the board clears.
-        MessageKit.RemoveObserver(1, ClearNonStaticBlocks);
-        MessageKit.AddObserver(1, ClearNonStaticBlocks);
+        MessageKit.RemoveObserver(NotificationId.ClearBoard, ClearNonStaticBlocks);
+        MessageKit.AddObserver(NotificationId.ClearBoard, ClearNonStaticBlocks);
         MessageKit.Post(3);
     }
     void LateUpdate() {

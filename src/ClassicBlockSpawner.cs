@@ -9,13 +9,13 @@ public class ClassicBlockSpawner : StandardBlockSpawner {
     int[] _toSpawn;
     public override void Initialize() {
         MessageKit<Block>.AddObserver(8, OnBlockRotated);
-        MessageKit<Shape>.AddObserver(5, OnShapeRemoved);
+        MessageKit<Shape>.AddObserver(MessageType.ShapeRemoved, OnShapeRemoved);
         base.Initialize();
     }
 
     public override void Cleanup() {
         MessageKit<Block>.RemoveObserver(8, OnBlockRotated);
-        MessageKit<Shape>.RemoveObserver(5, OnShapeRemoved);
+        MessageKit<Shape>.RemoveObserver(MessageType.ShapeRemoved, OnShapeRemoved);
         base.Cleanup();
     }
 
@@ -75,11 +75,11 @@ public class ClassicBlockSpawner : StandardBlockSpawner {
         if (!IsSpawning) {
             return;
         }
-        // Message 0 is posted when no column can take a block, and the queue is left pending.
+        // Game over is posted when no column can take a block, and the queue is left pending.
         while (_totalToSpawn > 0) {
             var column = GetRandomValidColumn();
             if (column == -1) {
-                MessageKit.Post(0);
+                MessageKit.Post(MessageType.GameOverUnchallenged);
                 return;
             }
             _toSpawn[column]++;

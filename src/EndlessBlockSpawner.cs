@@ -7,14 +7,14 @@ public class EndlessBlockSpawner : BlockSpawner {
     bool _isSpawning;
 
     public override void Initialize() {
-        MessageKit<Shape>.AddObserver(5, OnShapeRemoved);
-        MessageKit<Block>.AddObserver(12, OnBlockRemoving);
+        MessageKit<Shape>.AddObserver(MessageType.ShapeRemoved, OnShapeRemoved);
+        MessageKit<Block>.AddObserver(MessageType.BlockRemoving, OnBlockRemoving);
         base.Initialize();
     }
 
     public override void Cleanup() {
-        MessageKit<Shape>.RemoveObserver(5, OnShapeRemoved);
-        MessageKit<Block>.RemoveObserver(12, OnBlockRemoving);
+        MessageKit<Shape>.RemoveObserver(MessageType.ShapeRemoved, OnShapeRemoved);
+        MessageKit<Block>.RemoveObserver(MessageType.BlockRemoving, OnBlockRemoving);
         base.Cleanup();
     }
 
